@@ -181,6 +181,7 @@ public class QueenCoinScript : MonoBehaviour
     public void ReturnQueen()
     {
         stage = 0;
+        manager.CoinState(coinNumber, stage);
         hitTheHole = false;
         moveToReset = true;
     }
