@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -60,18 +61,19 @@ public class JobTests
         Engine.Run(6f);
     }
 
-    private static string Console(Action play)
+    // What the scripts and the stand-in's speaker print while playing.
+    private static string Printed(Action play)
     {
         var output = new StringWriter();
-        TextWriter before = System.Console.Out;
-        System.Console.SetOut(output);
+        TextWriter before = Console.Out;
+        Console.SetOut(output);
         try
         {
             play();
         }
         finally
         {
-            System.Console.SetOut(before);
+            Console.SetOut(before);
         }
         return output.ToString();
     }
@@ -105,7 +107,7 @@ public class JobTests
 
         Engine.Run(0.2f);
         Transform hand = GameObject.Find("hand(Clone)").transform;
-        var scales = new System.Collections.Generic.HashSet<float>();
+        var scales = new HashSet<float>();
         float right = 0f, left = 0f;
         for (int i = 0; i < 600 && GameObject.Find("hand(Clone)") != null; i++)
         {
@@ -216,7 +218,7 @@ public class JobTests
 
         ShootPastTheCoins(() =>
         {
-            sounds = Console(() => Pocket(white));
+            sounds = Printed(() => Pocket(white));
             Assert.Equal("Score : 10", Score("Player 1"));
             Near(new Vector3(2.33f, 2.33f, 0f), white.position);
             Pocket(black);
@@ -239,11 +241,11 @@ public class JobTests
         Transform coin = Coins("white_coin")[0];
 
         coin.GetComponent<Rigidbody2D>().velocity = new Vector2(-6f, 0f);
-        Assert.Contains("sound: edge", Console(() => Engine.Run(1f)));
+        Assert.Contains("sound: edge", Printed(() => Engine.Run(1f)));
 
         coin.position = new Vector3(0f, -1.4f, 0f);
         coin.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, -2f);
-        Assert.Contains("sound: coin", Console(() => Engine.Run(0.5f)));
+        Assert.Contains("sound: coin", Printed(() => Engine.Run(0.5f)));
     }
 
     [Theory]
@@ -287,7 +289,7 @@ public class JobTests
     {
         NewGame();
 
-        string sounds = Console(() =>
+        string sounds = Printed(() =>
         {
             Program.Drag(0f, -1.77f, 1.235f, -3.94f);
             for (int i = 0; i < 150 && Score("Player 1") == "Score : 0"; i++)
@@ -345,8 +347,8 @@ public class JobTests
     [Fact]
     public void J14_ExitEndsTheStartsLoop()
     {
-        System.Console.SetIn(new StringReader("exit\nwait 5\n"));
-        Console(Program.Main);
+        Console.SetIn(new StringReader("exit\nwait 5\n"));
+        Printed(Program.Main);
 
         Assert.True(Engine.quitRequested);
         Assert.True(Time.time < 1f);
