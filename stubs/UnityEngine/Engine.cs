@@ -30,6 +30,16 @@ namespace UnityEngine
             return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
+        // Awake runs once for each behaviour: at scene load, and for copies at Instantiate.
+        private static void Awake(IEnumerable<GameObject> objects)
+        {
+            foreach (MonoBehaviour behaviour in Behaviours(objects).Where(b => !b.awoken))
+            {
+                behaviour.awoken = true;
+                behaviour.Send("Awake");
+            }
+        }
+
         // A prefab stays out of the scene: Find does not see it and it gets no messages.
         public static void MakePrefab(GameObject prefab)
         {
@@ -42,11 +52,7 @@ namespace UnityEngine
             frameCount++;
             Time.time = frameCount * Time.deltaTime;
 
-            foreach (MonoBehaviour behaviour in Behaviours(SceneObjects()).Where(b => !b.awoken))
-            {
-                behaviour.awoken = true;
-                behaviour.Send("Awake");
-            }
+            Awake(SceneObjects());
 
             Physics2D.Step(SceneObjects().ToList());
 
@@ -122,13 +128,7 @@ namespace UnityEngine
             GameObject copy = Copy(original, null);
             copy.name = original.name + "(Clone)";
             copy.transform.position = position;
-
-            foreach (MonoBehaviour behaviour in Behaviours(Tree(copy)))
-            {
-                behaviour.awoken = true;
-                behaviour.Send("Awake");
-            }
-
+            Awake(Tree(copy));
             return copy;
         }
 
