@@ -41,12 +41,13 @@ public class JobTests
         return GameObject.Find("coin set(Clone)").transform.Cast<Transform>().Where(c => name == null || c.name == name).ToArray();
     }
 
-    // Drives the coins' bodies into Corner1 and runs the frame that pockets them.
+    // Drives the coins' bodies, turned as collisions leave them, into Corner1 and runs the frame that pockets them.
     private static void Pocket(params Transform[] coins)
     {
         foreach (Transform coin in coins)
         {
             coin.position = new Vector3(2.1f, 2.1f, 0f);
+            coin.eulerAngles = new Vector3(0f, 0f, 120f);
             coin.GetComponent<Rigidbody2D>().velocity = new Vector2(2f, 2f);
         }
         Engine.Frame();
@@ -193,16 +194,22 @@ public class JobTests
         Assert.True((velocity - expected).magnitude < 1e-2f, $"velocity {velocity}, expected {expected}");
         Assert.All(GameObject.Find("Dots").transform.Cast<Transform>(), d => Assert.False(d.GetComponent<Renderer>().enabled));
         Assert.False(Find<StrickerScript>("striker").aiming);
+        Assert.Equal(!shoots, Find<Renderer>("target").enabled);
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void J7_TheTurnPassesAfterAShotThatPocketsNothing(bool pocketsACoin)
+    [InlineData(false, 0f)]
+    [InlineData(true, 0f)]
+    [InlineData(false, 150f)]
+    public void J7_TheTurnPassesAfterAShotThatPocketsNothing(bool pocketsACoin, float turnedByTheShot)
     {
         NewGame();
 
-        ShootPastTheCoins(() => { if (pocketsACoin) Pocket(Coins("white_coin")[0]); });
+        ShootPastTheCoins(() =>
+        {
+            GameObject.Find("striker").transform.eulerAngles = new Vector3(0f, 0f, turnedByTheShot);
+            if (pocketsACoin) Pocket(Coins("white_coin")[0]);
+        });
 
         Assert.Equal(pocketsACoin, FirstPlayer);
         Near(new Vector3(0f, pocketsACoin ? -1.77f : 1.77f, 0f), Striker);
@@ -342,6 +349,14 @@ public class JobTests
         Engine.Run(2f);
         Assert.Equal(19, Coins().Length);
         Assert.Null(GameObject.Find("hand(Clone)"));
+        Assert.Equal("Score : 0", Score("Player 1"));
+
+        ShootPastTheCoins();
+        Assert.False(FirstPlayer);
+        ShootPastTheCoins();
+        Engine.Run(2f);
+        Near(Vector3.zero, Coins("red_coin")[0].position);
+        Assert.Equal("Score : 0", Score("Player 1"));
     }
 
     [Fact]

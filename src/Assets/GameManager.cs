@@ -180,6 +180,13 @@ public class GameManager : MonoBehaviour {
 
     private void StartNewGameO()
     {
+        score1 = 0;
+        score2 = 0;
+        isQueenOnBit = false;
+        isNextToQueen = false;
+        winACoin = false;
+        winAnotherCoin = false;
+
         Start();
     }
 }

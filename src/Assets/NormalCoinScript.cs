@@ -166,7 +166,7 @@ public class NormalCoinScript : MonoBehaviour
         {
             Vector3 directrion = target - transform.position;
             directrion.Normalize();
-            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f);
+            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f, Space.World);
 
         }
         else if (moveToScore)

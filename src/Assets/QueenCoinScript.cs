@@ -166,7 +166,7 @@ public class QueenCoinScript : MonoBehaviour
         {
             Vector3 directrion = target - transform.position;
             directrion.Normalize();
-            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f);
+            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f, Space.World);
 
         }
         else if (moveToCenter)
@@ -199,7 +199,7 @@ public class QueenCoinScript : MonoBehaviour
         {
             Vector3 directrion = target - transform.position;
             directrion.Normalize();
-            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f);
+            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f, Space.World);
 
         }
         else if (moveToReset)
@@ -236,7 +236,7 @@ public class QueenCoinScript : MonoBehaviour
         {
             Vector3 directrion = target - transform.position;
             directrion.Normalize();
-            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f);
+            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f, Space.World);
 
         }
         else if (moveToScore)

@@ -97,7 +97,7 @@ public class StrickerScript : MonoBehaviour
         {
             Aim();
 
-            if (traget.isActive)
+            if (aiming && traget.isActive)
             {
                 traget.Hide();
             }
@@ -337,7 +337,7 @@ public class StrickerScript : MonoBehaviour
         {
             Vector3 directrion = target - transform.position;
             directrion.Normalize();
-            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f);
+            transform.Translate(directrion.x * moveSpeed * Time.deltaTime, directrion.y * moveSpeed * Time.deltaTime, 0f, Space.World);
 
         }
         else if (moveToNext)

@@ -135,15 +135,17 @@ namespace UnityEngine
             return children.FirstOrDefault(c => c.name == name);
         }
 
+        // In its own space, as Unity's default: the move turns with the object's rotation about z.
         public void Translate(float x, float y, float z)
         {
-            position += new Vector3(x, y, z);
+            double angle = eulerAngles.z * System.Math.PI / 180.0;
+            float cos = (float)System.Math.Cos(angle), sin = (float)System.Math.Sin(angle);
+            Translate(x * cos - y * sin, x * sin + y * cos, z, Space.World);
         }
 
-        // No object that the scripts translate is rotated, so both spaces move alike.
         public void Translate(float x, float y, float z, Space relativeTo)
         {
-            Translate(x, y, z);
+            position += new Vector3(x, y, z);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
