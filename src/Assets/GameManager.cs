@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -50,10 +49,9 @@ public class GameManager : MonoBehaviour {
 
         coinCondition = new List<int>();
 
-        for (int i = 0;i < Enumerable.ToList(Enumerable.Cast<Transform>(this.coins.transform)).ConvertAll((Transform t) => { return t.gameObject; }).Count;i ++)
+        for (int i = 0;i < coins.transform.childCount;i ++)
         {
-            coinCondition.Add(i);
-            coinCondition[i] = 0;
+            coinCondition.Add(0);
         }
 
         gameOverAnimator = GameObject.Find("Game Over Panel").GetComponent<Animator>();

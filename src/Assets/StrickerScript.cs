@@ -59,7 +59,7 @@ public class StrickerScript : MonoBehaviour
         Dots = GameObject.Find("Dots");
         startPosition = transform.position;
 
-        projectilesPath = Enumerable.ToList<Transform>(Enumerable.Cast<Transform>(this.Dots.transform)).ConvertAll((Transform t) => { return t.gameObject; });
+        projectilesPath = Dots.transform.Cast<Transform>().ToList().ConvertAll(t => t.gameObject);
 
         for (int i = 0; i < projectilesPath.Count; i++)
         {

@@ -130,6 +130,8 @@ namespace UnityEngine
             }
         }
 
+        public int childCount => children.Count;
+
         public Transform Find(string name)
         {
             return children.FirstOrDefault(c => c.name == name);
