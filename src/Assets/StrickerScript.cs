@@ -144,11 +144,7 @@ public class StrickerScript : MonoBehaviour
 
     Vector2 GetForce(Vector3 mouse)
     {
-        Vector2 releasePosition = new Vector2(startPosition.x, startPosition.y);
-        Vector2 currentPosition = new Vector2(mouse.x, mouse.y);
-        Vector2 force = (releasePosition - currentPosition) * power;
-
-        return force;
+        return (startPosition - (Vector2)mouse) * power;
     }
 
     bool inDeadZone(Vector2 mouse)
@@ -201,8 +197,7 @@ public class StrickerScript : MonoBehaviour
                 }
             }
 
-            float i2 = ((float)i) / 30.0f;
-            Vector3 point = PathPoint(transform.position, StrickerForce, i2);
+            Vector3 point = PathPoint(transform.position, StrickerForce, i / 30.0f);
             point.z = 1f;
             projectilesPath[i].transform.position = point;
         }
