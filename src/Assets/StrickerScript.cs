@@ -124,7 +124,7 @@ public class StrickerScript : MonoBehaviour
         }
         else if (aiming && !shoot)
         {
-            if (inDeadZone(Input.mousePosition) || !IsWrongSide(Input.mousePosition))
+            if (inDeadZone(Input.mousePosition) || !IsBehindStriker(Input.mousePosition))
             {
                 aiming = false;
                 HidePath();
@@ -152,7 +152,7 @@ public class StrickerScript : MonoBehaviour
         return (Mathf.Abs(startPosition.x - mouse.x) <= dead_sense && Mathf.Abs(startPosition.y - mouse.y) <= dead_sense);
     }
 
-    bool IsWrongSide(Vector3 mouse)
+    bool IsBehindStriker(Vector3 mouse)
     {
         var worldPosition = Camera.main.ScreenToWorldPoint(mouse);
 
