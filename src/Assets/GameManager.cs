@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour {
 
     void Start () {
 
-        coins = Instantiate(coinSet, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        coins = Instantiate(coinSet, Vector3.zero, Quaternion.identity);
 
         stricker = GameObject.Find("striker").GetComponent<StrickerScript>();
         player1 = GameObject.Find("Player 1").GetComponent<Text>();

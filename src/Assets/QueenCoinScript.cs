@@ -191,7 +191,7 @@ public class QueenCoinScript : MonoBehaviour
         Debug.Log("Return   Queen  ");
 
         myCollider.enabled = false;
-        Vector3 target =  new Vector3(0, 0, 0f);
+        Vector3 target = Vector3.zero;
         float distance = Vector3.Distance(transform.position, target);
         float moveSpeed = 9f;
 

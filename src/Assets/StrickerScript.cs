@@ -178,22 +178,22 @@ public class StrickerScript : MonoBehaviour
             {
                 if (curPosition.y < transform.position.y - (transform.localScale.y / 2.0))
                 {
-                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", new Color(1, 1, 1, 1));
+                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", Color.white);
                 }
                 else
                 {
-                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", new Color(1, 0, 0, 1));
+                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", Color.red);
                 }
             }
             else
             {
                 if (curPosition.y > (transform.position.y + (transform.localScale.y / 2.0)))
                 {
-                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", new Color(1, 1, 1, 1));
+                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", Color.white);
                 }
                 else
                 {
-                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", new Color(1, 0, 0, 1));
+                    projectilesPath[i].GetComponent<Renderer>().material.SetColor("_Color", Color.red);
                 }
             }
 

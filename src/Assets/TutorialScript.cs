@@ -86,7 +86,7 @@ public class TutorialScript : MonoBehaviour
         scale = Mathf.Lerp(originalScale, maxScaleUp, scale); 
         transform.localScale = new Vector3(scale, scale, 0); 
 
-        if (Time.time - pulseStartTime > shrinkCount  * 1  * speed)
+        if (Time.time - pulseStartTime > shrinkCount * speed)
         {
             isShrink = false;
             transform.localScale = new Vector3(0.3f, 0.2f, 0);
@@ -98,7 +98,7 @@ public class TutorialScript : MonoBehaviour
     {
         if (Vector3.Distance(transform.position, new Vector3(0, transform.position.y, transform.position.z)) > 0)
         {
-            var dir = new Vector3(0, 0, 0) - transform.position;
+            var dir = Vector3.zero - transform.position;
             dir.Normalize();
             transform.Translate(dir.x * 10 * speed * Time.deltaTime, 0, 0, Space.World);
 
